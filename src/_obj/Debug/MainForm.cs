@@ -194,7 +194,7 @@ namespace Graphics_App
                 if (m.map[(int)ry, (int)rx] != 0) break;
 
                 float s1x = rx * w;
-                float s1y = ry * w;
+                float s1y = ry * h;
 
                 g.FillRectangle(Brushes.White, s1x, s1y, 1, 1);
             }
@@ -203,9 +203,9 @@ namespace Graphics_App
 
             // 3D Projection
 
-            for (int i = 0; i < scene.Width; i++)
+            for (int i = 0; i < scene.Width / 2; i++)
             {
-                float ra = (pa - fov / 2) + (fov * (float)i / (float)scene.Width);
+                float ra = (pa - fov / 2) + (fov * (float)i / (float)(scene.Width / 2));
                 for (float j = 0; j < 20; j += 0.05f)
                 {
                     float rx = px + j * (float)Math.Cos(ra);
