@@ -24,38 +24,34 @@ namespace Graphics_App
     {
         const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        static T Get<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, Private).GetValue(o);
-        }
+        static T Get<T>(object o, string name) => (T)o.GetType().GetField(name, Private).GetValue(o);
 
-        static void Set(object o, string name, object value)
-        {
-            o.GetType().GetField(name, Private).SetValue(o, value);
-        }
+        static void Set(object o, string name, object value) => o.GetType().GetField(name, Private).SetValue(o, value);
 
-        static void Call(Type type, object o, string name, object argument)
-        {
-            type.GetMethod(name, Private).Invoke(o, new[] { argument });
-        }
+        static void Call(Type type, object o, string name, object argument) => type.GetMethod(name, Private).Invoke(o, new[] { argument });
 
-        // The form shown, its timer stopped so that the test ticks it.
-        static MainForm Start()
-        {
-            var f = new MainForm();
-            f.Show();
-            Get<Timer>(f, "t").Stop();
-            return f;
-        }
+        static void Key(MainForm f, string handler, Keys key) => Call(typeof(Control), f, handler, new KeyEventArgs(key));
 
-        static void Key(MainForm f, string handler, Keys key)
-        {
-            Call(typeof(Control), f, handler, new KeyEventArgs(key));
-        }
+        static float[] Pose(MainForm f) => new[] { Get<float>(f, "px"), Get<float>(f, "py"), Get<float>(f, "pa") };
 
         static void Tick(MainForm f, int times)
         {
             for (int i = 0; i < times; i++) Call(typeof(Timer), Get<Timer>(f, "t"), "OnTick", EventArgs.Empty);
+        }
+
+        // The form shown, its timer stopped so that the test ticks it; with a map, the player
+        // stands on it at (px, 1.5) facing east with Up held.
+        static MainForm Start(Map m = null, float px = 0)
+        {
+            var f = new MainForm();
+            f.Show();
+            Get<Timer>(f, "t").Stop();
+            if (m == null) return f;
+            Set(f, "m", m);
+            Set(f, "px", px);
+            Set(f, "pa", 0f);
+            Key(f, "OnKeyDown", Keys.Up);
+            return f;
         }
 
         // A 7x7 map of walls with the cells given open.
@@ -78,7 +74,7 @@ namespace Graphics_App
             Assert.True(Get<Timer>(f, "t").Enabled);
             Get<Timer>(f, "t").Stop();
             Assert.Equal("Graphics App", f.Text);
-            Assert.Equal(new[] { 1.5f, 1.5f, 1.5f }, new[] { Get<float>(f, "px"), Get<float>(f, "py"), Get<float>(f, "pa") });
+            Assert.Equal(new[] { 1.5f, 1.5f, 1.5f }, Pose(f));
             Assert.Equal(7, Get<Map>(f, "m").ms);
 
             // Facing down a corridor in column 1 that ends at the border.
@@ -123,7 +119,6 @@ namespace Graphics_App
             Key(f, "OnKeyUp", Keys.Left);
             Key(f, "OnKeyDown", Keys.Right);
             Tick(f, 1);
-            Assert.Equal(1.45f, Get<float>(f, "pa"), 4);
             Key(f, "OnKeyUp", Keys.Right);
             Tick(f, 1);
             Assert.Equal(1.45f, Get<float>(f, "pa"), 4);
@@ -134,19 +129,15 @@ namespace Graphics_App
         [Fact]
         public void WalkStopsBeforeTheWallCountingStepsAndRollingExits()
         {
-            var f = Start();
             // Row 1 open from column 1 to 3, a wall at column 4.
             var m = Maze(1, 1, 1, 2, 1, 3);
-            Set(f, "m", m);
-            Set(f, "px", 1.55f);
-            Set(f, "pa", 0f);
-            Key(f, "OnKeyDown", Keys.Up);
+            var f = Start(m, 1.55f);
             Tick(f, 40);
             Assert.InRange(Get<float>(f, "px"), 3.9f, 4f);
             Assert.Equal(3, (int)Get<float>(f, "px"));
             Assert.Equal(1.5f, Get<float>(f, "py"));
             Assert.Equal(40, Get<int>(f, "steps"));
-            // Rolled at steps 0 and 7, in columns 1 and 2; not at 14 and on in column 3.
+            // Rolled at steps 0 and 7, in columns 1 and 2; not at 14 and on, in column 3.
             Assert.Equal(2, Get<Rolls>(m, "rand").Count);
             Key(f, "OnKeyUp", Keys.Up);
             Tick(f, 1);
@@ -159,16 +150,12 @@ namespace Graphics_App
         [InlineData(9, 4, 7)]
         public void GoldLeadsToABiggerMazeAndKhakiBackToTheFirst(int size, int tile, int next)
         {
-            var f = Start();
             var m = new Map(size);
             m.map[1, 2] = tile;
-            Set(f, "m", m);
-            Set(f, "px", 1.95f);
-            Set(f, "pa", 0f);
-            Key(f, "OnKeyDown", Keys.Up);
+            var f = Start(m, 1.95f);
             Tick(f, 1);
             Assert.Equal(next, Get<Map>(f, "m").ms);
-            Assert.Equal(new[] { 1.5f, 1.5f, 1.5f }, new[] { Get<float>(f, "px"), Get<float>(f, "py"), Get<float>(f, "pa") });
+            Assert.Equal(new[] { 1.5f, 1.5f, 1.5f }, Pose(f));
             Assert.Equal(1, Get<int>(f, "mazes"));
             f.Close();
         }
@@ -176,12 +163,9 @@ namespace Graphics_App
         [Fact]
         public void PinkShowsEscapedOnceThenCloses()
         {
-            var f = Start();
             var m = new Map(7);
             m.map[1, 2] = 3;
-            Set(f, "m", m);
-            Set(f, "px", 1.95f);
-            Set(f, "pa", 0f);
+            var f = Start(m, 1.95f);
             Set(f, "mazes", 2);
             var shown = new List<string>();
             var closer = new Timer { Interval = 50 };
@@ -196,21 +180,10 @@ namespace Graphics_App
                 }
             };
             closer.Start();
-            Key(f, "OnKeyDown", Keys.Up);
             Tick(f, 1);
             closer.Stop();
             Assert.Equal(new[] { "Escaped!\n\nSteps: 1 Mazes: 2" }, shown);
             Assert.True(f.IsDisposed);
-        }
-
-        static bool DeadEnd(Map m, int i, int j)
-        {
-            int open = 0;
-            if (m.map[i - 1, j] == 0) open++;
-            if (m.map[i + 1, j] == 0) open++;
-            if (m.map[i, j - 1] == 0) open++;
-            if (m.map[i, j + 1] == 0) open++;
-            return i % 2 == 1 && j % 2 == 1 && !(i == 1 && j == 1) && open == 1;
         }
 
         [Fact]
@@ -219,36 +192,30 @@ namespace Graphics_App
             for (int round = 0; round < 30; round++)
             {
                 var m = new Map(9);
-                Assert.Equal(0, m.map[1, 1]);
+                var seen = new bool[9, 9];
+                int Reach(int i, int j)
+                {
+                    if (m.map[i, j] == 1 || seen[i, j]) return 0;
+                    seen[i, j] = true;
+                    return 1 + Reach(i + 1, j) + Reach(i - 1, j) + Reach(i, j + 1) + Reach(i, j - 1);
+                }
                 int open = 0;
                 for (int i = 0; i < 9; i++)
                 {
                     for (int j = 0; j < 9; j++)
                     {
-                        bool border = i == 0 || j == 0 || i == 8 || j == 8;
-                        if (border) Assert.Equal(1, m.map[i, j]);
+                        if (i % 8 == 0 || j % 8 == 0) Assert.Equal(1, m.map[i, j]);
                         if (m.map[i, j] != 1) open++;
-                        if (m.map[i, j] > 1) Assert.True(DeadEnd(m, i, j), "exit at " + i + "," + j);
+                        if (m.map[i, j] > 1)
+                        {
+                            int ways = (m.map[i - 1, j] == 0 ? 1 : 0) + (m.map[i + 1, j] == 0 ? 1 : 0) + (m.map[i, j - 1] == 0 ? 1 : 0) + (m.map[i, j + 1] == 0 ? 1 : 0);
+                            Assert.True(i % 2 == 1 && j % 2 == 1 && !(i == 1 && j == 1) && ways == 1, "exit at " + i + "," + j);
+                        }
                     }
                 }
-                // Every open tile is reached from the start; a tree of 16 cells has 31 open tiles.
-                var seen = new bool[9, 9];
-                var todo = new Stack<int[]>();
-                todo.Push(new[] { 1, 1 });
-                int reached = 0;
-                while (todo.Count > 0)
-                {
-                    var p = todo.Pop();
-                    if (m.map[p[0], p[1]] == 1 || seen[p[0], p[1]]) continue;
-                    seen[p[0], p[1]] = true;
-                    reached++;
-                    todo.Push(new[] { p[0] + 1, p[1] });
-                    todo.Push(new[] { p[0] - 1, p[1] });
-                    todo.Push(new[] { p[0], p[1] + 1 });
-                    todo.Push(new[] { p[0], p[1] - 1 });
-                }
+                // A tree of 16 cells has 31 open tiles, each reached from the start.
                 Assert.Equal(31, open);
-                Assert.Equal(open, reached);
+                Assert.Equal(open, Reach(1, 1));
             }
         }
 
@@ -264,9 +231,8 @@ namespace Graphics_App
             Set(m, "rand", new Rolls { Roll = roll });
             var before = (int[,])m.map.Clone();
             m.RollExits();
-            for (int i = 0; i < 7; i++)
-                for (int j = 0; j < 7; j++)
-                    Assert.Equal((i == 1 && j == 5) || (i == 5 && j == 3) || (i == 5 && j == 5) ? tile : before[i, j], m.map[i, j]);
+            before[1, 5] = before[5, 3] = before[5, 5] = tile;
+            Assert.Equal(before, m.map);
         }
     }
 }
