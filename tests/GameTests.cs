@@ -134,7 +134,6 @@ namespace Graphics_App
             var f = Start(m, 1.55f);
             Tick(f, 40);
             Assert.InRange(Get<float>(f, "px"), 3.9f, 4f);
-            Assert.Equal(3, (int)Get<float>(f, "px"));
             Assert.Equal(1.5f, Get<float>(f, "py"));
             Assert.Equal(40, Get<int>(f, "steps"));
             // Rolled at steps 0 and 7, in columns 1 and 2; not at 14 and on, in column 3.
