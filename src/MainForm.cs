@@ -193,10 +193,7 @@ namespace Graphics_App
                 float ry = py + i * (float)Math.Sin(pa);
                 if (m.map[(int)ry, (int)rx] != 0) break;
 
-                float s1x = rx * w;
-                float s1y = ry * h;
-
-                g.FillRectangle(Brushes.White, s1x, s1y, 1, 1);
+                g.FillRectangle(Brushes.White, rx * w, ry * h, 1, 1);
             }
 
             #endregion
@@ -205,7 +202,7 @@ namespace Graphics_App
 
             for (int i = 0; i < scene.Width / 2; i++)
             {
-                float ra = (pa - fov / 2) + (fov * (float)i / (float)(scene.Width / 2));
+                float ra = (pa - fov / 2) + (fov * i / (scene.Width / 2));
                 for (float j = 0; j < 20; j += 0.05f)
                 {
                     float rx = px + j * (float)Math.Cos(ra);
