@@ -12,12 +12,12 @@ namespace Graphics_App
             InitializeComponent();
         }
 
-        Map m = new Map(7);
+        Map maze = new Map(7);
 
         float px = 1.5f;
         float py = 1.5f;
         float pa = 1.5f;
-        Timer t;
+        Timer timer;
 
         int mazes;
         int steps;
@@ -32,10 +32,10 @@ namespace Graphics_App
 
         private void MainForm_Load(object sender, EventArgs e)
         {
-            t = new Timer();
-            t.Interval = 1;
-            t.Tick += Tick;
-            t.Start();
+            timer = new Timer();
+            timer.Interval = 1;
+            timer.Tick += Tick;
+            timer.Start();
         }
 
         private void Tick(object sender, EventArgs e)
@@ -78,7 +78,7 @@ namespace Graphics_App
 
                     // Detect collision
 
-                    if (m.map[(int)move[0, 1], (int)move[0, 4]] == 1) break;
+                    if (maze.map[(int)move[0, 1], (int)move[0, 4]] == 1) break;
                 }
 
                 px = move[1, 5];
@@ -88,9 +88,9 @@ namespace Graphics_App
 
                 if ((int)py % 1.5 != 0 && (int)px % 1.5 != 0)
                 {
-                    if (steps % m.ms == 0)
+                    if (steps % maze.size == 0)
                     {
-                        m.RollExits();
+                        maze.RollExits();
                     }
                 }
 
@@ -119,30 +119,30 @@ namespace Graphics_App
             Graphics g = e.Graphics;
             g.Clear(Color.MidnightBlue);
 
-            int w = scene.Width / (m.ms * 2);
-            int h = scene.Height / m.ms;
+            int w = scene.Width / (maze.size * 2);
+            int h = scene.Height / maze.size;
 
             // Collide with exit lights
 
-            if (m.map[(int)py, (int)px] == 2)
+            if (maze.map[(int)py, (int)px] == 2)
             {
-                m = new Map(m.ms + 2);
+                maze = new Map(maze.size + 2);
                 px = 1.5f;
                 py = 1.5f;
                 pa = 1.5f;
                 mazes++;
             }
-            if (m.map[(int)py, (int)px] == 3 && win == false)
+            if (maze.map[(int)py, (int)px] == 3 && win == false)
             {
                 win = true;
                 MessageBox.Show("Escaped!\n\nSteps: " + steps + " Mazes: " + mazes);
                 Close();
             }
-            if (m.map[(int)py, (int)px] == 4)
+            if (maze.map[(int)py, (int)px] == 4)
             {
                 // Fail
 
-                m = new Map(7);
+                maze = new Map(7);
                 px = 1.5f;
                 py = 1.5f;
                 pa = 1.5f;
@@ -153,17 +153,17 @@ namespace Graphics_App
 
             #region
 
-            for (int i = 0; i < m.ms; i++)
+            for (int i = 0; i < maze.size; i++)
             {
-                for (int j = 0; j < m.ms; j++)
+                for (int j = 0; j < maze.size; j++)
                 {
-                    if (m.map[i, j] == 0) continue;
+                    if (maze.map[i, j] == 0) continue;
                     int rx = j * w;
                     int ry = i * h;
 
                     Brush b = null;
 
-                    switch(m.map[i, j])
+                    switch(maze.map[i, j])
                     {
                         default:
                             break;
@@ -191,7 +191,7 @@ namespace Graphics_App
             {
                 float rx = px + i * (float)Math.Cos(pa);
                 float ry = py + i * (float)Math.Sin(pa);
-                if (m.map[(int)ry, (int)rx] != 0) break;
+                if (maze.map[(int)ry, (int)rx] != 0) break;
 
                 g.FillRectangle(Brushes.White, rx * w, ry * h, 1, 1);
             }
@@ -208,13 +208,13 @@ namespace Graphics_App
                     float rx = px + j * (float)Math.Cos(ra);
                     float ry = py + j * (float)Math.Sin(ra);
 
-                    if (m.map[(int)ry, (int)rx] != 0)
+                    if (maze.map[(int)ry, (int)rx] != 0)
                     {
                         float wall = scene.Height / (j * (float)Math.Cos(ra - pa));
 
                         Brush b = null;
 
-                        switch(m.map[(int)ry, (int)rx])
+                        switch(maze.map[(int)ry, (int)rx])
                         {
                             default:
                                 break;

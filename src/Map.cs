@@ -4,7 +4,7 @@ namespace Graphics_App
 {
     class Map
     {
-        public int ms;
+        public int size;
         public int[,] map;
 
         /// <summary>
@@ -15,14 +15,14 @@ namespace Graphics_App
 
         public Map(int size)
         {
-            ms = size;
-            map = new int[ms, ms];
+            this.size = size;
+            map = new int[size, size];
             
             // Declare Walls
 
-            for (int i = 0; i < ms; i++)
+            for (int i = 0; i < size; i++)
             {
-                for (int j = 0; j < ms; j++)
+                for (int j = 0; j < size; j++)
                 {
                     map[i, j] = 1;
                 }
@@ -31,9 +31,9 @@ namespace Graphics_App
 
             // Tree Generation
             // Iterate through actors on a 2 unit offset
-            for (int i = 1; i < ms; i+= 2)
+            for (int i = 1; i < size; i+= 2)
             {
-                for (int j = 1; j < ms; j+= 2)
+                for (int j = 1; j < size; j+= 2)
                 {
                     // Clear actors that are active.
                     map[i, j] = 0;
@@ -42,9 +42,9 @@ namespace Graphics_App
                     int dest = rand.Next(2);
 
                     // Avoid exit block removal
-                    if (j == ms - 2) { dest = 0; }
-                    if (i == ms - 2) { dest = 1; }
-                    if (i == ms - 2 && j == ms - 2) { break; }
+                    if (j == size - 2) { dest = 0; }
+                    if (i == size - 2) { dest = 1; }
+                    if (i == size - 2 && j == size - 2) { break; }
 
                     // Center block x = Go to north or east actor, else return to origin.
                     if (dest == 1) { map[j + 1, i] = 0; }
@@ -58,9 +58,9 @@ namespace Graphics_App
         {
             int n = 0;
             int[,] dirs = new int[,] { { 0, 1 }, { 1, 0 }, { 0, -1 }, { -1, 0 } };
-            for (int i = 1; i < ms; i+= 2)
+            for (int i = 1; i < size; i+= 2)
             {
-                for (int j = 1; j < ms; j+= 2)
+                for (int j = 1; j < size; j+= 2)
                 {
                     n = 0;
                     for (int k = 0; k < 4; k++)

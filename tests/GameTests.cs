@@ -36,7 +36,7 @@ namespace Graphics_App
 
         static void Tick(MainForm f, int times)
         {
-            for (int i = 0; i < times; i++) Call(typeof(Timer), Get<Timer>(f, "t"), "OnTick", EventArgs.Empty);
+            for (int i = 0; i < times; i++) Call(typeof(Timer), Get<Timer>(f, "timer"), "OnTick", EventArgs.Empty);
         }
 
         // The form shown, its timer stopped so that the test ticks it; with a map, the player
@@ -45,9 +45,9 @@ namespace Graphics_App
         {
             var f = new MainForm();
             f.Show();
-            Get<Timer>(f, "t").Stop();
+            Get<Timer>(f, "timer").Stop();
             if (m == null) return f;
-            Set(f, "m", m);
+            Set(f, "maze", m);
             Set(f, "px", px);
             Set(f, "pa", 0f);
             Key(f, "OnKeyDown", Keys.Up);
@@ -71,14 +71,14 @@ namespace Graphics_App
         {
             var f = new MainForm();
             f.Show();
-            Assert.True(Get<Timer>(f, "t").Enabled);
-            Get<Timer>(f, "t").Stop();
+            Assert.True(Get<Timer>(f, "timer").Enabled);
+            Get<Timer>(f, "timer").Stop();
             Assert.Equal("Graphics App", f.Text);
             Assert.Equal(new[] { 1.5f, 1.5f, 1.5f }, Pose(f));
-            Assert.Equal(7, Get<Map>(f, "m").ms);
+            Assert.Equal(7, Get<Map>(f, "maze").size);
 
             // Facing down a corridor in column 1 that ends at the border.
-            Set(f, "m", Maze(1, 1, 2, 1, 3, 1, 4, 1, 5, 1));
+            Set(f, "maze", Maze(1, 1, 2, 1, 3, 1, 4, 1, 5, 1));
             var scene = Get<PictureBox>(f, "scene");
             var bitmap = new Bitmap(scene.Width, scene.Height);
             using (var g = Graphics.FromImage(bitmap))
@@ -153,7 +153,7 @@ namespace Graphics_App
             m.map[1, 2] = tile;
             var f = Start(m, 1.95f);
             Tick(f, 1);
-            Assert.Equal(next, Get<Map>(f, "m").ms);
+            Assert.Equal(next, Get<Map>(f, "maze").size);
             Assert.Equal(new[] { 1.5f, 1.5f, 1.5f }, Pose(f));
             Assert.Equal(1, Get<int>(f, "mazes"));
             f.Close();
